@@ -188,7 +188,8 @@ namespace Welririx.Core.Report
         /// <returns></returns>
         private static string ReadToEnd(string path)
         {
-            FileInfo info = new FileInfo(path);
+            // Under Mono the '\' that the paths are joined with is not a separator for FileInfo.
+            FileInfo info = new FileInfo(path.Replace('\\', Path.DirectorySeparatorChar));
             // Uses the file length in bytes as the initial capacity. The StringBuilder still grows
             // if the text is longer.
             StringBuilder sb = new StringBuilder((int)info.Length);
@@ -891,7 +892,7 @@ namespace Welririx.Core.Report
 
                                 }
                                 break;
-                            case "Attachement":
+                            case "Attachment":
                                 {
                                     if (objCorrespondence.CorrespondenceXml.Length > 0)
                                     {
@@ -1330,6 +1331,7 @@ namespace Welririx.Core.Report
             Result result = Result.Success;
             try
             {
+                objCorrespondence.ProcessCollectionsRecursively = true;
                 // Iterating throgh all CorrespondenceDetailType
                 foreach (ICorrespondenceDetail objCorrespondenceDetail in objCorrespondence.CorrespondenceDetails)
                 {
@@ -1968,6 +1970,7 @@ namespace Welririx.Core.Report
 
             // Set on every run, including when the report failed to load or export.
             m_sReportDocumentSessionId = oParms.ReportDocumentSessionId;
+            result += reportResult;
             
             return result;
         }
