@@ -28,7 +28,7 @@ namespace Welririx.Example
             else if (result.IsSuccess && sCommand == "process" && p_asArgs.Length >= 2)
                 result += Process(int.Parse(p_asArgs[1]), p_asArgs.Skip(2).ToArray());
             else if (result.IsSuccess)
-                Console.WriteLine("Usage: init | schedule <applet> <page> <reportId> <moniker> <key> <email> | process <scheduleKey> <subtype>...");
+                result += new Result(1L, ResultSeverity.Error, "Usage: init | schedule <applet> <page> <reportId> <moniker> <key> <email> | process <scheduleKey> <subtype>...");
             Console.Write(result.ToString());
             return result.IsSuccess ? 0 : 1;
         }
@@ -148,8 +148,8 @@ namespace Welririx.Example
             }
             result += objMain.AfterSaveCorrespondence(objCorrespondence);
 
-            Print(objUser, "SELECT CorrespondenceKey, CorrespondenceFilePath, FileName FROM Correspondence WHERE CorrespondenceKey = " + objCorrespondence.PrimaryKey);
-            Print(objUser, "SELECT CorrespondenceDetailKey, Subject, Body, CorrespondenceDetailFilePath FROM CorrespondenceDetail WHERE CorrespondenceKey = " + objCorrespondence.PrimaryKey);
+            Print(objUser, "SELECT CorrespondenceKey, CorrespondenceFilePath, FileName FROM Correspondence WHERE CorrespondenceScheduleKey = @Key", p_nScheduleKey);
+            Print(objUser, "SELECT d.CorrespondenceKey, CorrespondenceDetailKey, Subject, Body, CorrespondenceDetailFilePath FROM CorrespondenceDetail d JOIN Correspondence c ON c.CorrespondenceKey = d.CorrespondenceKey WHERE c.CorrespondenceScheduleKey = @Key", p_nScheduleKey);
             return result;
         }
 
@@ -168,15 +168,21 @@ namespace Welririx.Example
         }
 
         /// <summary>
-        /// Prints the rows of a query, a "column=value" list a row.
+        /// Prints the rows of a query, a "column=value" list a row; @Key takes the key given.
         /// </summary>
-        private static void Print(UserInfo p_objUser, string p_sSql)
+        private static void Print(UserInfo p_objUser, string p_sSql, int p_nKey = 0)
         {
             using (IDbCommand objCommand = p_objUser.GetProvider().CreateCommand(p_sSql))
-            using (IDataReader objReader = objCommand.ExecuteReader())
             {
-                while (objReader.Read())
-                    Console.WriteLine(string.Join(" ", Enumerable.Range(0, objReader.FieldCount).Select(i => objReader.GetName(i) + "=" + Converter.CastToString(objReader.GetValue(i)))));
+                IDbDataParameter objKey = objCommand.CreateParameter();
+                objKey.ParameterName = "@Key";
+                objKey.Value = p_nKey;
+                objCommand.Parameters.Add(objKey);
+                using (IDataReader objReader = objCommand.ExecuteReader())
+                {
+                    while (objReader.Read())
+                        Console.WriteLine(string.Join(" ", Enumerable.Range(0, objReader.FieldCount).Select(i => objReader.GetName(i) + "=" + Converter.CastToString(objReader.GetValue(i)))));
+                }
             }
         }
     }
