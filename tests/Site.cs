@@ -39,6 +39,7 @@ namespace Welririx.Tests
         public void Dispose()
         {
             Directory.SetCurrentDirectory(m_sPreviousDirectory);
+            Directory.Delete(m_sFolder, true);
         }
 
         /// <summary>
