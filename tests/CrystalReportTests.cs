@@ -81,6 +81,25 @@ namespace Welririx.Tests
         }
 
         [Fact]
+        public void Transform_WithNeitherKeyNorEmailFailsToLoadTheComponent()
+        {
+            int nKey = Schedule(102, 0, p_sEmail: "");
+            CorrespondenceReport objReport = NewReport();
+            objReport.ReportId = 102;
+            objReport.Load();
+
+            Result result = objReport.TransformCorrespondenceReport("Print", LoadSchedule(nKey), "");
+
+            Assert.Contains("3646000: Was not able to load component", result.ToString());
+        }
+
+        [Fact]
+        public void Dispose_WithNoDomainHandlerLeftSucceeds()
+        {
+            Assert.Null(Record.Exception(() => new CrystalReportDocument().Dispose()));
+        }
+
+        [Fact]
         public void TransformPrintAndBody_UpdateTheStoredCorrespondence()
         {
             int nKey = Schedule(102, 3);

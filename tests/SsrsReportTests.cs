@@ -61,5 +61,25 @@ namespace Welririx.Tests
             foreach (ICorrespondenceDetail objDetail in objCorrespondence.CorrespondenceDetails)
                 Assert.Contains("Summary for Brook", objDetail.Body);
         }
+
+        [Fact]
+        public void TransformSubject_FillsOnlyAnEmptySubject()
+        {
+            int nKey = Schedule(103, 3);
+            Assert.True(Program.Process(nKey, new string[0]).IsSuccess);
+            ICorrespondence objCorrespondence = StoredCorrespondence(nKey);
+            objCorrespondence.CorrespondenceDetails.Add(ServerApplication.NewComponent("Welririx.Core.Correspondence.CorrespondenceDetail", m_objUser));
+            objCorrespondence.ProcessCollectionsRecursively = true;
+            Assert.True(objCorrespondence.Update().IsSuccess);
+            CorrespondenceReport objReport = NewReport();
+            objReport.ReportId = 103;
+            objReport.Load();
+
+            Assert.True(objReport.TransformCorrespondenceReport("Subject", LoadSchedule(nKey), "").IsSuccess);
+
+            objCorrespondence = StoredCorrespondence(nKey);
+            Assert.Equal("Welririx Correspondence", ((ICorrespondenceDetail)objCorrespondence.CorrespondenceDetails[0]).Subject);
+            Assert.Contains("Summary for Brook", ((ICorrespondenceDetail)objCorrespondence.CorrespondenceDetails[1]).Subject);
+        }
     }
 }

@@ -1,5 +1,6 @@
 namespace Utils
 {
+	using System;
 	using System.Runtime.InteropServices;
 	
 	public class Shell32
@@ -7,7 +8,7 @@ namespace Utils
 		[DllImport("Shell32.DLL")]
 
 		// icon
-		public static extern int SHGetFileInfo(
+		public static extern IntPtr SHGetFileInfo(
 			string pszPath,
 			uint dwFileAttributes,
 			out  SHFILEINFO psfi,
@@ -19,13 +20,13 @@ namespace Utils
 	{   
 		[DllImport("User32.DLL")]
 		public static extern bool GetIconInfo(  
-			uint hIcon,
+			IntPtr hIcon,
 			out ICONINFO iconinfo  
 			);
       
 		[DllImport("User32.DLL")]
 		public static extern bool DestroyIcon(
-			uint hIcon
+			IntPtr hIcon
 			);
 	}
 
@@ -36,24 +37,26 @@ namespace Utils
 		public bool fIcon;
 		public uint xHotspot;
 		public uint yHotspot;
-		public uint hbmMask;
-		public uint hbmColor;
+		public IntPtr hbmMask;
+		public IntPtr hbmColor;
 	}
 	public struct SHFILEINFO
 	{
-		public uint hIcon;
+		public IntPtr hIcon;
 		public int iIcon;
 		public uint dwAttributes;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
 		public string szDisplayName;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 80)]
 		public string szTypeName;
 	}
 
 	// ICON WRAPPER
-	public class IconUtils
+	public class IconUtils : IDisposable
 	{
 		private uint SHGFI_LARGEICON = 0x0;
 		private uint SHGFI_ICON = 0x000000100;  
-		private uint m_hIcon = 0;
+		private IntPtr m_hIcon = IntPtr.Zero;
 
 		public IconUtils()
 		{
@@ -66,39 +69,48 @@ namespace Utils
 		{
 			FreeIcon();  
 		}
+
+		/// <summary>
+		/// Destroys the held icon handle now.
+		/// </summary>
+		public void Dispose()
+		{
+			FreeIcon();
+			GC.SuppressFinalize(this);
+		}
         
 		/// <summary>
 		/// Returns the large shell icon handle for the file, or the raw SHGetFileInfo result when
 		/// no icon is returned. The handle is kept so it can be destroyed later.
 		/// </summary>
-		public int GetIconFromFile(string fName)
+		public IntPtr GetIconFromFile(string fName)
 		{
-			int iRet = 0;
+			IntPtr iRet = IntPtr.Zero;
 			SHFILEINFO shInfo;
             
 			iRet = Shell32.SHGetFileInfo(
 				fName,
 				0,
 				out shInfo,
-				0,
+				(uint) Marshal.SizeOf(typeof(SHFILEINFO)),
 				SHGFI_ICON|SHGFI_LARGEICON
 				);
-			if (shInfo.hIcon != 0)
+			if (shInfo.hIcon != IntPtr.Zero)
 			{
 				// Only the most recent handle is tracked; a second call replaces it without
 				// destroying the earlier one.
 				m_hIcon = shInfo.hIcon;
-				iRet = (int) m_hIcon;
+				iRet = m_hIcon;
 			}
 			
 			return iRet;
 		}
 		private void FreeIcon()
 		{
-			if (m_hIcon != 0)
+			if (m_hIcon != IntPtr.Zero)
 			{
 				User32.DestroyIcon(m_hIcon);
-				m_hIcon = 0;
+				m_hIcon = IntPtr.Zero;
 			}        
 		}
 

@@ -221,13 +221,10 @@ namespace Welririx.Core.Report
             transform.Load(p_sNsfNoticeXsltFileAndPath);
 
             // FileMode.Create overwrites an existing output file.
-            FileStream fileStream = new FileStream(p_sNsfNoticeTransformedDataFileAndPath, FileMode.Create);
-
-            transform.Transform(doc, null, fileStream);
-
-            fileStream.Close();
-
-            fileStream.Dispose();
+            using (FileStream fileStream = new FileStream(p_sNsfNoticeTransformedDataFileAndPath, FileMode.Create))
+            {
+                transform.Transform(doc, null, fileStream);
+            }
 
             return result;
         }
@@ -500,9 +497,9 @@ namespace Welririx.Core.Report
             // The icon image uses the "_tn." name, so it never replaces a "_tng." thumbnail.
             string tnfile = MakeTNFileName(file, 2); //actual thumb nail image
             Utils.IconUtils _test = new Utils.IconUtils();
-            int _icon = _test.GetIconFromFile(Path.Combine(path, file));
-            IntPtr _pIcon = new IntPtr(_icon);
+            IntPtr _pIcon = _test.GetIconFromFile(Path.Combine(path, file));
             Bitmap bmp = Bitmap.FromHicon(_pIcon);
+            _test.Dispose();
 
             FileStream oTNFileStream = File.Create(Path.Combine(path, tnfile), 1024); // tn = thumb nail
 
@@ -737,9 +734,9 @@ namespace Welririx.Core.Report
             sReportContent = NullDefault.StringDefault;
             sSavedReportPath = NullDefault.StringDefault;
 
-            // Either a real id or a schedule lets this proceed. The KEYWORD branch and the no-data
+            // Both a real id and a schedule are needed: the KEYWORD branch and the no-data
             // message both dereference objCorrespondenceSchedule.
-            if (nReportID != NullDefault.IntDefault || objCorrespondenceSchedule != null)
+            if (nReportID != NullDefault.IntDefault && objCorrespondenceSchedule != null)
             {
                 this.ReportId = nReportID;
                 result += this.Load();
@@ -850,6 +847,7 @@ namespace Welririx.Core.Report
                                         else
                                         {
                                             sCorrespondenceReportFilePath = this.ReportExportPath;
+                                            sCorrespondenceReportFilePathAndName = CorrespondenceUtility.GetUniqueTimeStampedFileNameAndPath(sCorrespondenceReportFilePath, "Keyword_Report_" + sReportSubType + Converter.CastToString(this.uniqueReportId), sFileExtensionForKeyWordReport);
                                         }
 
                                         // Source order is stored XML first, then the passed report
@@ -925,9 +923,9 @@ namespace Welririx.Core.Report
                     IComponentCollection objComponents = null;
                     result += this.GetComponentCollection(objCorrespondenceSchedule, out objComponents);
 
-                    // Index 0 is read without checking the count; GetComponentCollection adds
-                    // exactly one component when it succeeds.
-                    if (result.IsSuccess && objComponents[0] != null)
+                    // GetComponentCollection can succeed without a collection, so it is checked
+                    // before index 0 is read.
+                    if (result.IsSuccess && objComponents != null && objComponents.Count > 0 && objComponents[0] != null)
                     {
                         if (objCorrespondenceSchedule.Correspondences.Count > 0)
                         {
@@ -1183,14 +1181,11 @@ namespace Welririx.Core.Report
 
                         // The target file is created before the XML is parsed. Malformed XML
                         // therefore leaves an empty file behind.
-                        FileStream fileStream = new FileStream(p_sTransformedDataFileAndPath, FileMode.Create);                        
-
-                        doc.LoadXml(p_sXmlDataOutput);
-                        objXslTransform.Transform(doc, null, fileStream);
-
-                        fileStream.Close();
-
-                        fileStream.Dispose();
+                        using (FileStream fileStream = new FileStream(p_sTransformedDataFileAndPath, FileMode.Create))
+                        {
+                            doc.LoadXml(p_sXmlDataOutput);
+                            objXslTransform.Transform(doc, null, fileStream);
+                        }
                     }
                 }
                 else if (!string.IsNullOrEmpty(xmlDataPath) && !string.IsNullOrEmpty(p_sTransformedDataFileAndPath))
@@ -1348,7 +1343,7 @@ namespace Welririx.Core.Report
                     }
                 }
                 // Saves the new file paths written to each detail.
-                objCorrespondence.Update();
+                result += objCorrespondence.Update();
             }
             catch (Exception ex)
             {
@@ -1710,7 +1705,7 @@ namespace Welririx.Core.Report
                         result += this.TransformOutputToString(this.m_sUniquePhysicalFilePath, out sReportOutput);
 
                         if (result.IsSuccess && sReportOutput.Length > 0
-                            && objCorrespondenceDetail.Subject.Trim() != NullDefault.StringDefault)
+                            && objCorrespondenceDetail.Subject.Trim() == NullDefault.StringDefault)
                         {
                             objCorrespondenceDetail.Subject = sReportOutput;
                         }
@@ -2417,9 +2412,9 @@ namespace Welririx.Core.Report
                         if (bIsSavedInFileSystem)
                         {
                             objCorrespondence.FileName = Path.GetFileName(sTransformedDataFileAndPath);
-                            // GetFullPath stores the complete path, file name included, in
-                            // CorrespondenceFilePath.
-                            objCorrespondence.CorrespondenceFilePath = Path.GetFullPath(sTransformedDataFileAndPath);
+                            // CorrespondenceFilePath holds the folder with its closing separator, as
+                            // the transforms store it; FileName holds the name.
+                            objCorrespondence.CorrespondenceFilePath = Path.GetDirectoryName(Path.GetFullPath(sTransformedDataFileAndPath)) + Path.DirectorySeparatorChar;
                         }
                     }
 
@@ -2551,7 +2546,7 @@ namespace Welririx.Core.Report
                     // created.
                     objContact.ContactKey = nContactKey;
                     if (objContact != null)
-                        objContact.LoadByKey();
+                        result += objContact.LoadByKey();
 
                     if (result.IsSuccess)
                         nDeliveryOption = Convert.ToInt32(objContact.CorrespondenceDelivery);

@@ -79,9 +79,10 @@ namespace Welririx.Core.Report
 		{
 			// force clean the domain event. Aparently CE doesn't clean the
 			// event when disposing the ReportDocument object (CE bug?). 
+			// A field with no handler left (or a runtime without the field) gives null: nothing to remove.
 			Delegate d = (Delegate)typeof(AppDomain).GetField("_domainUnload",
-			BindingFlags.Instance | BindingFlags.NonPublic).GetValue(AppDomain.CurrentDomain);
-			Delegate[] ds = d.GetInvocationList();
+			BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(AppDomain.CurrentDomain);
+			Delegate[] ds = d != null ? d.GetInvocationList() : new Delegate[0];
 			for (short i = 0; i < ds.Length; i++)
 			{
 				Delegate ss = ds[i];
@@ -94,8 +95,8 @@ namespace Welririx.Core.Report
 			}
 
 			Delegate c = (Delegate)typeof(AppDomain).GetField("_processExit",
-			BindingFlags.Instance | BindingFlags.NonPublic).GetValue(AppDomain.CurrentDomain);
-			ds = c.GetInvocationList();
+			BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(AppDomain.CurrentDomain);
+			ds = c != null ? c.GetInvocationList() : new Delegate[0];
 			for (short i = 0; i < ds.Length; i++)
 			{
 				Delegate ss = ds[i];
