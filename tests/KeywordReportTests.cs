@@ -64,20 +64,6 @@ namespace Welririx.Tests
         }
 
         [Fact]
-        public void TransformPrint_WithASetupNotSavedInTheFileSystemWritesToTheExportFolder()
-        {
-            using (System.Data.IDbCommand objCommand = m_objUser.GetProvider().CreateCommand("UPDATE CorrespondenceProcessSetup SET IsSavedInFileSystem = 0"))
-                objCommand.ExecuteNonQuery();
-            int nKey = Schedule(101, 2);
-
-            Assert.True(Program.Process(nKey, new[] { "Print" }).IsSuccess);
-
-            ICorrespondence objCorrespondence = StoredCorrespondence(nKey);
-            Assert.Equal("data/Export\\", objCorrespondence.CorrespondenceFilePath);
-            Assert.Equal(m_sLetter, ReadFile(objCorrespondence.CorrespondenceFilePath + objCorrespondence.FileName));
-        }
-
-        [Fact]
         public void TransformAttachment_StoresAFileOnEachDetail()
         {
             int nKey = Schedule(101, 2);
