@@ -811,9 +811,6 @@ namespace Welririx.Core.Report
                         string sCorrespondenceReportFilePath = NullDefault.StringDefault;
                         sCorrespondenceReportFilePath = objCorrespondenceSchedule.CorrespondenceProcessSetup.CorrespondenceFilePath;
                         string sCorrespondenceReportFilePathAndName = NullDefault.StringDefault;
-                        // One unique timestamped name per call. The name is built from the subtype
-                        // and report id, and uses the output kind's extension.
-                        sCorrespondenceReportFilePathAndName = CorrespondenceUtility.GetUniqueTimeStampedFileNameAndPath(sCorrespondenceReportFilePath, "Keyword_Report_" + sReportSubType + Converter.CastToString(this.uniqueReportId), sFileExtensionForKeyWordReport);
 
                         if (sXsltFileAndPath.Length > 0)
                         {
@@ -847,8 +844,11 @@ namespace Welririx.Core.Report
                                         else
                                         {
                                             sCorrespondenceReportFilePath = this.ReportExportPath;
-                                            sCorrespondenceReportFilePathAndName = CorrespondenceUtility.GetUniqueTimeStampedFileNameAndPath(sCorrespondenceReportFilePath, "Keyword_Report_" + sReportSubType + Converter.CastToString(this.uniqueReportId), sFileExtensionForKeyWordReport);
                                         }
+                                        // One unique timestamped name per call, in the folder chosen
+                                        // above. The name is built from the subtype and report id, and
+                                        // uses the output kind's extension.
+                                        sCorrespondenceReportFilePathAndName = CorrespondenceUtility.GetUniqueTimeStampedFileNameAndPath(sCorrespondenceReportFilePath, "Keyword_Report_" + sReportSubType + Converter.CastToString(this.uniqueReportId), sFileExtensionForKeyWordReport);
 
                                         // Source order is stored XML first, then the passed report
                                         // content, then the XML file on disk.
