@@ -120,9 +120,7 @@ namespace Welririx.Tests
         [Fact]
         public void KeywordReportXSLTFile_FallsBackToTheTemplatesXsltPath()
         {
-            CorrespondenceReport objReport = NewReport();
-            objReport.ReportId = 101;
-            objReport.Load();
+            CorrespondenceReport objReport = LoadReport(101);
             Assert.Equal("Reports/ContactLetter.xslt", objReport.KeywordReportXSLTFile);
             Assert.Equal(".txt", objReport.ReportOutputFileExtention);
 

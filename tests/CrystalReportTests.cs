@@ -84,9 +84,7 @@ namespace Welririx.Tests
         public void Transform_WithNeitherKeyNorEmailFailsToLoadTheComponent()
         {
             int nKey = Schedule(102, 0, p_sEmail: "");
-            CorrespondenceReport objReport = NewReport();
-            objReport.ReportId = 102;
-            objReport.Load();
+            CorrespondenceReport objReport = LoadReport(102);
 
             Result result = objReport.TransformCorrespondenceReport("Print", LoadSchedule(nKey), "");
 

@@ -96,9 +96,7 @@ namespace Welririx.Tests
 
             objDetail.Subject = "";
             Assert.True(objDetail.Update().IsSuccess);
-            CorrespondenceReport objReport = NewReport();
-            objReport.ReportId = 101;
-            objReport.Load();
+            CorrespondenceReport objReport = LoadReport(101);
             Assert.True(objReport.TransformCorrespondenceReport("Subject", LoadSchedule(nKey), "").IsSuccess);
 
             Assert.Equal(m_sLetter, ((ICorrespondenceDetail)StoredCorrespondence(nKey).CorrespondenceDetails[0]).Subject);

@@ -92,6 +92,17 @@ namespace Welririx.Tests
             return (CorrespondenceReport)ServerApplication.NewComponent("Welririx.Core.Report.CorrespondenceReport", m_objUser);
         }
 
+        /// <summary>
+        /// A new CorrespondenceReport with that report's definition loaded, as the host loads it.
+        /// </summary>
+        protected CorrespondenceReport LoadReport(int p_nReportId)
+        {
+            CorrespondenceReport objReport = NewReport();
+            objReport.ReportId = p_nReportId;
+            objReport.Load();
+            return objReport;
+        }
+
         protected static string ReadFile(string p_sPath)
         {
             return File.ReadAllText(p_sPath.Replace('\\', Path.DirectorySeparatorChar));

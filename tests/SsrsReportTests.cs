@@ -41,8 +41,11 @@ namespace Welririx.Tests
             Assert.Equal("", ((ICorrespondenceDetail)StoredCorrespondence(nKey).CorrespondenceDetails[0]).CorrespondenceDetailFilePath);
         }
 
-        [Fact]
-        public void TransformBody_FillsEveryDetail()
+        /// <summary>
+        /// Stores the correspondence of Ben Brook's schedule with a second, empty detail, and
+        /// transforms it for the subtype; returns it as stored then.
+        /// </summary>
+        private ICorrespondence TransformWithAnAddedDetail(string p_sReportSubType)
         {
             int nKey = Schedule(103, 3);
             Assert.True(Program.Process(nKey, new string[0]).IsSuccess);
@@ -50,13 +53,17 @@ namespace Welririx.Tests
             objCorrespondence.CorrespondenceDetails.Add(ServerApplication.NewComponent("Welririx.Core.Correspondence.CorrespondenceDetail", m_objUser));
             objCorrespondence.ProcessCollectionsRecursively = true;
             Assert.True(objCorrespondence.Update().IsSuccess);
-            CorrespondenceReport objReport = NewReport();
-            objReport.ReportId = 103;
-            objReport.Load();
 
-            Assert.True(objReport.TransformCorrespondenceReport("Body", LoadSchedule(nKey), "").IsSuccess);
+            Assert.True(LoadReport(103).TransformCorrespondenceReport(p_sReportSubType, LoadSchedule(nKey), "").IsSuccess);
 
-            objCorrespondence = StoredCorrespondence(nKey);
+            return StoredCorrespondence(nKey);
+        }
+
+        [Fact]
+        public void TransformBody_FillsEveryDetail()
+        {
+            ICorrespondence objCorrespondence = TransformWithAnAddedDetail("Body");
+
             Assert.Equal(2, objCorrespondence.CorrespondenceDetails.Count);
             foreach (ICorrespondenceDetail objDetail in objCorrespondence.CorrespondenceDetails)
                 Assert.Contains("Summary for Brook", objDetail.Body);
@@ -65,19 +72,8 @@ namespace Welririx.Tests
         [Fact]
         public void TransformSubject_FillsOnlyAnEmptySubject()
         {
-            int nKey = Schedule(103, 3);
-            Assert.True(Program.Process(nKey, new string[0]).IsSuccess);
-            ICorrespondence objCorrespondence = StoredCorrespondence(nKey);
-            objCorrespondence.CorrespondenceDetails.Add(ServerApplication.NewComponent("Welririx.Core.Correspondence.CorrespondenceDetail", m_objUser));
-            objCorrespondence.ProcessCollectionsRecursively = true;
-            Assert.True(objCorrespondence.Update().IsSuccess);
-            CorrespondenceReport objReport = NewReport();
-            objReport.ReportId = 103;
-            objReport.Load();
+            ICorrespondence objCorrespondence = TransformWithAnAddedDetail("Subject");
 
-            Assert.True(objReport.TransformCorrespondenceReport("Subject", LoadSchedule(nKey), "").IsSuccess);
-
-            objCorrespondence = StoredCorrespondence(nKey);
             Assert.Equal("Welririx Correspondence", ((ICorrespondenceDetail)objCorrespondence.CorrespondenceDetails[0]).Subject);
             Assert.Contains("Summary for Brook", ((ICorrespondenceDetail)objCorrespondence.CorrespondenceDetails[1]).Subject);
         }
