@@ -278,19 +278,19 @@ namespace Welririx.Core.Report
             else
                 sFilePathInDB = p_sFilePathInDB + "\\";
 
-            string sToApppendFilePath = NullDefault.StringDefault;
+            string sToAppendFilePath = NullDefault.StringDefault;
             // Only one leading separator is removed.
             if (p_sToAppendFilePath.StartsWith("\\") || p_sToAppendFilePath.StartsWith("/"))
-                sToApppendFilePath = p_sToAppendFilePath.Substring(1);
+                sToAppendFilePath = p_sToAppendFilePath.Substring(1);
             else
-                sToApppendFilePath = p_sToAppendFilePath;
+                sToAppendFilePath = p_sToAppendFilePath;
 
-            if (sToApppendFilePath.EndsWith("\\") || sToApppendFilePath.EndsWith("/"))
-                sToApppendFilePath = sToApppendFilePath;
+            if (sToAppendFilePath.EndsWith("\\") || sToAppendFilePath.EndsWith("/"))
+                sToAppendFilePath = sToAppendFilePath;
             else
-                sToApppendFilePath = sToApppendFilePath + "\\";
+                sToAppendFilePath = sToAppendFilePath + "\\";
 
-            sFilePath = sFilePathInDB + sToApppendFilePath;
+            sFilePath = sFilePathInDB + sToAppendFilePath;
             Result result = ServerApplication.EnsurePathExists(sFilePath);
             if (!result.IsSuccess)
                 bIsSuccess = false;
@@ -496,10 +496,10 @@ namespace Welririx.Core.Report
 
             // The icon image uses the "_tn." name, so it never replaces a "_tng." thumbnail.
             string tnfile = MakeTNFileName(file, 2); //actual thumb nail image
-            Utils.IconUtils _test = new Utils.IconUtils();
-            IntPtr _pIcon = _test.GetIconFromFile(Path.Combine(path, file));
-            Bitmap bmp = Bitmap.FromHicon(_pIcon);
-            _test.Dispose();
+            Utils.IconUtils objIconUtils = new Utils.IconUtils();
+            IntPtr hIcon = objIconUtils.GetIconFromFile(Path.Combine(path, file));
+            Bitmap bmp = Bitmap.FromHicon(hIcon);
+            objIconUtils.Dispose();
 
             FileStream oTNFileStream = File.Create(Path.Combine(path, tnfile), 1024); // tn = thumb nail
 
@@ -806,7 +806,7 @@ namespace Welririx.Core.Report
                         ICorrespondence objCorrespondence = (ICorrespondence)objCorrespondenceSchedule.Correspondences[0];
                         string sXsltFileAndPath = this.KeywordReportXSLTFile;
                         string sXMLTemplateFile = this.KeywordReportTemplateFile;
-                        string sTransformedDataFileAndPath = NullDefault.StringDefault;
+                        string sTransformXsltFileAndPath = NullDefault.StringDefault;
                         string sFileExtensionForKeyWordReport = this.ReportOutputFileExtention;
                         string sCorrespondenceReportFilePath = NullDefault.StringDefault;
                         sCorrespondenceReportFilePath = objCorrespondenceSchedule.CorrespondenceProcessSetup.CorrespondenceFilePath;
@@ -814,13 +814,11 @@ namespace Welririx.Core.Report
 
                         if (sXsltFileAndPath.Length > 0)
                         {
-                            // Despite its name, this variable holds the XSLT path passed on to the
-                            // transforms.
-                            sTransformedDataFileAndPath = sXsltFileAndPath;
+                            sTransformXsltFileAndPath = sXsltFileAndPath;
                         }
                         else
                         {
-                            result += this.GetXsltTemplateFile(sXMLTemplateFile, out sTransformedDataFileAndPath);
+                            result += this.GetXsltTemplateFile(sXMLTemplateFile, out sTransformXsltFileAndPath);
                         }
 
 
@@ -854,17 +852,17 @@ namespace Welririx.Core.Report
                                         // content, then the XML file on disk.
                                         if (objCorrespondence.CorrespondenceXml.Length > 0)
                                         {
-                                            result += this.TransformCorrespondenceXmlToFile(objCorrespondence.CorrespondenceXml, sTransformedDataFileAndPath, sCorrespondenceReportFilePathAndName, objCorrespondence.CorrespondenceXmlPath);
+                                            result += this.TransformCorrespondenceXmlToFile(objCorrespondence.CorrespondenceXml, sTransformXsltFileAndPath, sCorrespondenceReportFilePathAndName, objCorrespondence.CorrespondenceXmlPath);
                                         }
                                         else if (reportContent.Length > 0)
                                         {
-                                            result += this.TransformCorrespondenceXmlToFile(reportContent, sTransformedDataFileAndPath, sCorrespondenceReportFilePathAndName, objCorrespondence.CorrespondenceXmlPath);
+                                            result += this.TransformCorrespondenceXmlToFile(reportContent, sTransformXsltFileAndPath, sCorrespondenceReportFilePathAndName, objCorrespondence.CorrespondenceXmlPath);
                                         }
                                         else if (objCorrespondence.CorrespondenceXmlPath.Length > 0)
                                         {
                                             result += this.TransformOutputToString(objCorrespondence.CorrespondenceXmlPath, out reportContent);
                                             if (result.IsSuccess)
-                                                result += this.TransformCorrespondenceXmlToFile(reportContent, sTransformedDataFileAndPath, sCorrespondenceReportFilePathAndName, objCorrespondence.CorrespondenceXmlPath);
+                                                result += this.TransformCorrespondenceXmlToFile(reportContent, sTransformXsltFileAndPath, sCorrespondenceReportFilePathAndName, objCorrespondence.CorrespondenceXmlPath);
                                         }
                                         else
                                         {
@@ -894,7 +892,7 @@ namespace Welririx.Core.Report
                                 {
                                     if (objCorrespondence.CorrespondenceXml.Length > 0)
                                     {
-                                        result += this.TransformCorrespondenceAttachment(objCorrespondence, sTransformedDataFileAndPath, sCorrespondenceReportFilePath);
+                                        result += this.TransformCorrespondenceAttachment(objCorrespondence, sTransformXsltFileAndPath, sCorrespondenceReportFilePath);
                                     }
                                 }
                                 break;
@@ -902,7 +900,7 @@ namespace Welririx.Core.Report
                                 {
                                     if (objCorrespondence.CorrespondenceXml.Length > 0)
                                     {
-                                        result += this.TransformCorrespondenceBody(objCorrespondence, sTransformedDataFileAndPath);
+                                        result += this.TransformCorrespondenceBody(objCorrespondence, sTransformXsltFileAndPath);
                                     }
                                 }
                                 break;
@@ -910,7 +908,7 @@ namespace Welririx.Core.Report
                                 {
                                     if (objCorrespondence.CorrespondenceXml.Length > 0)
                                     {
-                                        result += this.TransformCorrespondenceSubject(objCorrespondence, sTransformedDataFileAndPath);
+                                        result += this.TransformCorrespondenceSubject(objCorrespondence, sTransformXsltFileAndPath);
                                     }
                                 }
                                 break;
@@ -1211,7 +1209,6 @@ namespace Welririx.Core.Report
         {
             Result result = Result.Success;
             p_sTransformedDataString = NullDefault.StringDefault;
-            XmlDocument doc = new XmlDocument();
             try
             {
                 // first check wheather the xml (ie., CorrespondenceProcessType.XMLOutput)
@@ -1220,9 +1217,9 @@ namespace Welririx.Core.Report
                 {
                     // Types which should be loaded
 
-                    XmlDataDocument doc2 = new XmlDataDocument();
-                    doc2.XmlResolver = null;
-                    doc2.LoadXml(p_sXmlDataOutput);
+                    XmlDataDocument doc = new XmlDataDocument();
+                    doc.XmlResolver = null;
+                    doc.LoadXml(p_sXmlDataOutput);
 
                     XslCompiledTransform objXslTransform = new XslCompiledTransform();
                     objXslTransform.Load(p_sXsltFileAndPath);
@@ -1230,7 +1227,7 @@ namespace Welririx.Core.Report
                     // executes the transformation
                     StringWriter sw = new StringWriter();
                     XmlTextWriter xw = new XmlTextWriter(sw);
-                    objXslTransform.Transform(doc2, null, xw);
+                    objXslTransform.Transform(doc, null, xw);
                     p_sTransformedDataString = sw.ToString();
                 }
             }
@@ -1371,16 +1368,16 @@ namespace Welririx.Core.Report
                 {
                     // Types which should be loaded
 
-                    XmlDataDocument doc2 = new XmlDataDocument();
-                    doc2.XmlResolver = null;
-                    doc2.LoadXml(p_sXmlDataOutput);
+                    XmlDataDocument doc = new XmlDataDocument();
+                    doc.XmlResolver = null;
+                    doc.LoadXml(p_sXmlDataOutput);
 
                     XslCompiledTransform objXslTransform = new XslCompiledTransform();
                     objXslTransform.Load(p_sXsltFileAndPath);
 
                     sTransformedDataStream = new MemoryStream();
                     XmlTextWriter xw = new XmlTextWriter(sTransformedDataStream, System.Text.Encoding.UTF8);
-                    objXslTransform.Transform(doc2, null, xw);
+                    objXslTransform.Transform(doc, null, xw);
                     // Flushes the writer before rewinding. Without it, buffered output would be
                     // missing from the stream.
                     xw.Flush();
@@ -1422,9 +1419,9 @@ namespace Welririx.Core.Report
                     // "C:\out\a.pdf" gives 6+1=7, so path "C:\out\" and name "a.pdf". With no
                     // backslash the index is -1+1=0, so the path is empty and the name is the
                     // whole string. Forward slashes are never treated as separators here.
-                    int iiLastBackSlashIndex = p_sFilePathAndName.LastIndexOf('\\') + 1;
-                    p_sFilePath = p_sFilePathAndName.Substring(0, iiLastBackSlashIndex);
-                    p_sFileName = p_sFilePathAndName.Substring(iiLastBackSlashIndex);
+                    int iLastBackSlashIndex = p_sFilePathAndName.LastIndexOf('\\') + 1;
+                    p_sFilePath = p_sFilePathAndName.Substring(0, iLastBackSlashIndex);
+                    p_sFileName = p_sFilePathAndName.Substring(iLastBackSlashIndex);
                 }
             }
             catch (Exception ex)
@@ -1896,8 +1893,8 @@ namespace Welririx.Core.Report
                         // The export folder is used as configured, with one backslash appended.
                         string sReportExportPath = ServerApplication.ReportsConfig.Config.ReportFileExportPath + @"\";
 
-                        string m_sStringReportOutput = NullDefault.StringDefault;
-                        string m_sReportFileAndFullPath = NullDefault.StringDefault;
+                        string sStringReportOutput = NullDefault.StringDefault;
+                        string sReportFileAndFullPath = NullDefault.StringDefault;
                         string reportName = "";
                         reportName = this.oReportConfig.DisplayText.Replace(" ", "_");
 
@@ -1911,7 +1908,7 @@ namespace Welririx.Core.Report
                             ServerApplication.GetDateNow().ToString("dd") + "_" + ServerApplication.GetDateNow().ToString("HH") + ServerApplication.GetDateNow().ToString("mm") +
                             ServerApplication.GetDateNow().ToString("ss") + ServerApplication.GetDateNow().ToString("ffff");
 
-                        m_sStringReportOutput = reportName + "_" + timeStr;
+                        sStringReportOutput = reportName + "_" + timeStr;
 
                         // The output kind is compared without regard to case. An unmatched kind
                         // exports nothing and leaves m_sUniquePhysicalFilePath as it was.
@@ -1919,44 +1916,44 @@ namespace Welririx.Core.Report
                         {
                             // The stem has no extension yet, so ChangeExtension appends one. The
                             // full path is the export folder plus this name.
-                            m_sStringReportOutput = Path.ChangeExtension(m_sStringReportOutput, ".pdf");
-                            m_sReportFileAndFullPath = sReportExportPath + m_sStringReportOutput;
+                            sStringReportOutput = Path.ChangeExtension(sStringReportOutput, ".pdf");
+                            sReportFileAndFullPath = sReportExportPath + sStringReportOutput;
                             // The path is stored before ExportToDisk. If the export throws, the
                             // stored path names a file that may not exist.
-                            this.m_sUniquePhysicalFilePath = m_sReportFileAndFullPath;
-                            rptDoc.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, m_sReportFileAndFullPath);
+                            this.m_sUniquePhysicalFilePath = sReportFileAndFullPath;
+                            rptDoc.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, sReportFileAndFullPath);
 
                         }
                         else if (this.oReportConfig.ReportOutput.ToUpper().Equals("WORDDOCUMENT"))
                         {
-                            m_sStringReportOutput = Path.ChangeExtension(m_sStringReportOutput, ".doc");
-                            m_sReportFileAndFullPath = sReportExportPath + m_sStringReportOutput;
-                            this.m_sUniquePhysicalFilePath = m_sReportFileAndFullPath;
-                            rptDoc.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.WordForWindows, m_sReportFileAndFullPath);
+                            sStringReportOutput = Path.ChangeExtension(sStringReportOutput, ".doc");
+                            sReportFileAndFullPath = sReportExportPath + sStringReportOutput;
+                            this.m_sUniquePhysicalFilePath = sReportFileAndFullPath;
+                            rptDoc.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.WordForWindows, sReportFileAndFullPath);
 
                         }
                         else if (this.oReportConfig.ReportOutput.ToUpper().Equals("HTML"))
                         {
-                            m_sStringReportOutput = Path.ChangeExtension(m_sStringReportOutput, ".htm");
-                            m_sReportFileAndFullPath = sReportExportPath + m_sStringReportOutput;
-                            this.m_sUniquePhysicalFilePath = m_sReportFileAndFullPath;
-                            rptDoc.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.HTML40, m_sReportFileAndFullPath);
+                            sStringReportOutput = Path.ChangeExtension(sStringReportOutput, ".htm");
+                            sReportFileAndFullPath = sReportExportPath + sStringReportOutput;
+                            this.m_sUniquePhysicalFilePath = sReportFileAndFullPath;
+                            rptDoc.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.HTML40, sReportFileAndFullPath);
 
                         }
                         else if (this.oReportConfig.ReportOutput.ToUpper().Equals("CRYSTALREPORT"))
                         {
-                            m_sStringReportOutput = Path.ChangeExtension(m_sStringReportOutput, ".htm");
-                            m_sReportFileAndFullPath = sReportExportPath + m_sStringReportOutput;
-                            this.m_sUniquePhysicalFilePath = m_sReportFileAndFullPath;
-                            rptDoc.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.HTML40, m_sReportFileAndFullPath);
+                            sStringReportOutput = Path.ChangeExtension(sStringReportOutput, ".htm");
+                            sReportFileAndFullPath = sReportExportPath + sStringReportOutput;
+                            this.m_sUniquePhysicalFilePath = sReportFileAndFullPath;
+                            rptDoc.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.HTML40, sReportFileAndFullPath);
 
                         }
                         else if (this.oReportConfig.ReportOutput.ToUpper().Equals("TEXT"))
                         {
-                            m_sStringReportOutput = Path.ChangeExtension(m_sStringReportOutput, ".txt");
-                            m_sReportFileAndFullPath = sReportExportPath + m_sStringReportOutput;
-                            this.m_sUniquePhysicalFilePath = m_sReportFileAndFullPath;
-                            rptDoc.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.Text, m_sReportFileAndFullPath);
+                            sStringReportOutput = Path.ChangeExtension(sStringReportOutput, ".txt");
+                            sReportFileAndFullPath = sReportExportPath + sStringReportOutput;
+                            this.m_sUniquePhysicalFilePath = sReportFileAndFullPath;
+                            rptDoc.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.Text, sReportFileAndFullPath);
 
                         }
                     }
@@ -2017,7 +2014,7 @@ namespace Welririx.Core.Report
                             {
                                 oActualValue = info.ReportParameters[sParamName];
 
-                                paramResult += this.SetCrystalReportParameterTest(oReport, oField, oActualValue);
+                                paramResult += this.SetCrystalReportParameter(oReport, oField, oActualValue);
                             }
                         }
 
@@ -2062,7 +2059,7 @@ namespace Welririx.Core.Report
             return result;
         }
 
-        private Result SetCrystalReportParameterTest(CrystalReportDocument oReport, ParameterFieldDefinition oField, object oActualValue)
+        private Result SetCrystalReportParameter(CrystalReportDocument oReport, ParameterFieldDefinition oField, object oActualValue)
         {
             Result result = Result.Success;
 
