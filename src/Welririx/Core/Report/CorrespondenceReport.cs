@@ -26,8 +26,8 @@ namespace Welririx.Core.Report
         #region " Constants"
 
         /// <summary>
-        /// Numeric result codes for this component. Only SSRSReportFaildToGenerate is referenced in
-        /// the shown code.
+        /// Numeric result codes for this component. UNDEFINEDReportID and SSRSReportFaildToGenerate
+        /// are the ones in use.
         /// </summary>
         private struct CorrespondenceReportResultCodes
         {
@@ -79,8 +79,7 @@ namespace Welririx.Core.Report
         {
             get
             {
-                IComponentData undelyingData = null;
-                return undelyingData;
+                return null;
             }
         }
 
@@ -689,8 +688,8 @@ namespace Welririx.Core.Report
         {
             Result result = Result.Success;
 
-            // NullDefault.IntDefault means "no id set". Load fails with code 2 rather than
-            // searching.
+            // NullDefault.IntDefault means "no id set". Load fails with UNDEFINEDReportID rather
+            // than searching.
             if (this.uniqueReportId != NullDefault.IntDefault)
             {
                 ReportsConfig cloneReportconfig = ServerApplication.ReportsConfig.CreateWritableClone();
@@ -721,7 +720,7 @@ namespace Welririx.Core.Report
             }
             else
             {
-                result += new Result(this, 2L, ResultSeverity.Error, "Cannot Load the object since ReportID is not set in Load().");
+                result += new Result(this, CorrespondenceReportResultCodes.UNDEFINEDReportID, ResultSeverity.Error, "Cannot Load the object since ReportID is not set in Load().");
             }
 
             return result;
@@ -1111,7 +1110,7 @@ namespace Welririx.Core.Report
             // the Result is a success.
             this.m_sSavedReportPath = sXmlOutputFile;
 
-            if (result.IsSuccess && result.IsSuccess && !result.IsNoDataFound)
+            if (result.IsSuccess && !result.IsNoDataFound)
             {
                 IKeywordSetup objKeywordSetup = ServerApplication.NewComponent("Welririx.Core.DataOutput.KeywordSetup", UserInfo) as IKeywordSetup;
 
@@ -1530,9 +1529,7 @@ namespace Welririx.Core.Report
                 {
                     string componentListId = oComponentParameterConfig.ComponentListId;
                     string parameterName = oComponentParameterConfig.Name;
-                    Object o = objComponent.GetProperty(componentListId);
-
-                    oReportParameters[parameterName] = o;
+                    oReportParameters[parameterName] = objComponent.GetProperty(componentListId);
                 }
 
                 result += this.ProcessCrystalEmbeddedReport(oReportParameters);
@@ -1561,9 +1558,7 @@ namespace Welririx.Core.Report
                 {
                     string componentListId = oComponentParameterConfig.ComponentListId;
                     string parameterName = oComponentParameterConfig.Name;
-                    Object o = objComponent.GetProperty(componentListId);
-
-                    oReportParameters[parameterName] = o;
+                    oReportParameters[parameterName] = objComponent.GetProperty(componentListId);
                 }
 
                 // The delegate decides which engine renders the report. It must set
@@ -1766,7 +1761,7 @@ namespace Welririx.Core.Report
                 {
                     // This warning is issued for both the SSRS and the Crystal processor, whenever
                     // no export path was produced.
-                    result += new Result((long)CorrespondenceReportResultCodes.SSRSReportFaildToGenerate, ResultSeverity.Warning, "SSRS report failed to generate in TransformAttachmentReport()");
+                    result += new Result(CorrespondenceReportResultCodes.SSRSReportFaildToGenerate, ResultSeverity.Warning, "SSRS report failed to generate in TransformAttachmentReport()");
                 }
             }
             catch (Exception ex)
