@@ -85,7 +85,7 @@ namespace Welririx.Core.Business
         /// </summary>
         public Result Insert()
         {
-            List<string> lstColumns = m_dicValues.Keys.Where(c => !c.Equals(m_sKeyColumn, StringComparison.OrdinalIgnoreCase)).ToList();
+            List<string> lstColumns = GetValueColumns();
             string sSql = string.Format("INSERT INTO {0} ({1}) VALUES ({2}); SELECT last_insert_rowid();", m_sTable,
                 string.Join(", ", lstColumns), string.Join(", ", lstColumns.Select((c, i) => "@p" + i)));
             if (lstColumns.Count == 0)
@@ -98,7 +98,7 @@ namespace Welririx.Core.Business
 
         public Result Update()
         {
-            List<string> lstColumns = m_dicValues.Keys.Where(c => !c.Equals(m_sKeyColumn, StringComparison.OrdinalIgnoreCase)).ToList();
+            List<string> lstColumns = GetValueColumns();
             string sSql = string.Format("UPDATE {0} SET {1} WHERE {2} = @Key", m_sTable,
                 string.Join(", ", lstColumns.Select((c, i) => c + " = @p" + i)), m_sKeyColumn);
             return Execute(sSql, lstColumns, false);
@@ -128,6 +128,14 @@ namespace Welririx.Core.Business
         }
 
         #endregion
+
+        /// <summary>
+        /// The set columns but the key, which the database gives.
+        /// </summary>
+        private List<string> GetValueColumns()
+        {
+            return m_dicValues.Keys.Where(c => !c.Equals(m_sKeyColumn, StringComparison.OrdinalIgnoreCase)).ToList();
+        }
 
         private IDbCommand CreateCommand(string p_sSql)
         {
