@@ -110,9 +110,10 @@ namespace Welririx.Core.Business
         }
 
         /// <summary>
-        /// The keys of the rows whose parent column holds the parent key, in key order.
+        /// The components of the rows whose parent column holds the parent key, each loaded, in key
+        /// order.
         /// </summary>
-        public static List<int> LoadChildKeys(Component p_objParent, string p_sTable, string p_sKeyColumn, string p_sParentColumn)
+        public static ComponentCollection LoadChildren<T>(Component p_objParent, string p_sTable, string p_sKeyColumn, string p_sParentColumn) where T : Component, new()
         {
             List<int> lstKeys = new List<int>();
             using (IDbCommand objCommand = p_objParent.UserInfo.GetProvider().CreateCommand(string.Format("SELECT {1} FROM {0} WHERE {2} = @Key ORDER BY {1}", p_sTable, p_sKeyColumn, p_sParentColumn)))
@@ -124,7 +125,15 @@ namespace Welririx.Core.Business
                         lstKeys.Add(System.Convert.ToInt32(objReader.GetValue(0)));
                 }
             }
-            return lstKeys;
+
+            ComponentCollection objChildren = new ComponentCollection { UserInfo = p_objParent.UserInfo };
+            foreach (int nKey in lstKeys)
+            {
+                T objChild = new T { UserInfo = p_objParent.UserInfo, PrimaryKey = nKey };
+                objChild.LoadByKey();
+                objChildren.Add(objChild);
+            }
+            return objChildren;
         }
 
         #endregion

@@ -73,18 +73,9 @@ namespace Welririx.Core.Correspondence
             get
             {
                 if (m_objDetails == null)
-                {
-                    m_objDetails = new ComponentCollection { UserInfo = UserInfo };
-                    if (IsLoaded)
-                    {
-                        foreach (int nKey in ComponentData.LoadChildKeys(this, "CorrespondenceDetail", "CorrespondenceDetailKey", "CorrespondenceKey"))
-                        {
-                            CorrespondenceDetail objDetail = new CorrespondenceDetail { UserInfo = UserInfo, PrimaryKey = nKey };
-                            objDetail.LoadByKey();
-                            m_objDetails.Add(objDetail);
-                        }
-                    }
-                }
+                    m_objDetails = IsLoaded
+                        ? ComponentData.LoadChildren<CorrespondenceDetail>(this, "CorrespondenceDetail", "CorrespondenceDetailKey", "CorrespondenceKey")
+                        : new ComponentCollection { UserInfo = UserInfo };
                 return m_objDetails;
             }
         }

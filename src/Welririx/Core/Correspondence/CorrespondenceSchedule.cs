@@ -63,15 +63,7 @@ namespace Welririx.Core.Correspondence
             get
             {
                 if (m_objCorrespondences == null)
-                {
-                    m_objCorrespondences = new ComponentCollection { UserInfo = UserInfo };
-                    foreach (int nKey in ComponentData.LoadChildKeys(this, "Correspondence", "CorrespondenceKey", "CorrespondenceScheduleKey"))
-                    {
-                        Correspondence objCorrespondence = new Correspondence { UserInfo = UserInfo, PrimaryKey = nKey };
-                        objCorrespondence.LoadByKey();
-                        m_objCorrespondences.Add(objCorrespondence);
-                    }
-                }
+                    m_objCorrespondences = ComponentData.LoadChildren<Correspondence>(this, "Correspondence", "CorrespondenceKey", "CorrespondenceScheduleKey");
                 return m_objCorrespondences;
             }
         }
